@@ -60,10 +60,6 @@ public class MapInfo
                 completeList.Add(list[i]);
             }
         }
-        for (int i = 0; i < completeList.Count; i++)
-        {
-            consumeList.Add(completeList[i]);
-        }
         if (completeList.Count < list.Count)
         {
             // The int Random.Range excludes its upper bound. With 8 slots and 3 unfinished maps,
@@ -73,6 +69,10 @@ public class MapInfo
         else
         {
             targetId = Random.Range(0, allNum - 1);
+        }
+        for (int i = 0; i < completeList.Count; i++)
+        {
+            consumeList.Add(completeList[i]);
         }
         return consumeList;
     }

@@ -80,8 +80,11 @@ public class RandomPanel : MonoBehaviour
         {
             return;
         }
-        // The result of this call is not used.
-        MapInfo.Instance.IsUserTimesOver();
+        if (MapInfo.Instance.IsUserTimesOver())
+        {
+            timesTips.SetActive(true);
+            return;
+        }
         MapInfo.Instance.AddUserTimes();
         speed = 0;
         angles = arrow.localEulerAngles.z;

@@ -27,6 +27,7 @@ public class RecordPanel : MonoBehaviour
                 if (index >= itemList.Count)
                 {
                     GameObject gameObject = GameObject.Instantiate<GameObject>(item);
+                    gameObject.SetActive(true);
                     gameObject.transform.parent = item.transform.parent;
                     gameObject.transform.localScale = Vector3.one;
                     gameObject.transform.localPosition = Vector3.one;
