@@ -143,6 +143,7 @@ public static class Program
     // Carries out one line; false when the line is unknown.
     static bool Do(string[] words)
     {
+        MainUI mainUI = root.GetComponent<MainUI>();
         if (words.Length == 3 && words[0] == "drag" && int.TryParse(words[1], out int a) && int.TryParse(words[2], out int b))
         {
             Drag(a, b);
@@ -155,7 +156,7 @@ public static class Program
         }
         if (words.Length == 2 && words[0] == "clickFuncHandler" && int.TryParse(words[1], out int n))
         {
-            Transform list = root.GetComponent<MainUI>().record.transform.Find("list");
+            Transform list = mainUI.record.transform.Find("list");
             if (n < 0 || n >= list.children.Count)
             {
                 return false;
@@ -163,7 +164,6 @@ public static class Program
             list.children[n].GetComponent<RecordItem>().clickFuncHandler();
             return true;
         }
-        MainUI mainUI = root.GetComponent<MainUI>();
         foreach (Component component in new Component[] { mainUI, mainUI.random.GetComponent<RandomPanel>(), mainUI.game.GetComponent<Game>() })
         {
             MethodInfo handler = words.Length == 1 ? component.GetType().GetMethod(words[0], BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly, Type.EmptyTypes) : null;
