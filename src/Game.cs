@@ -153,6 +153,7 @@ public class Game : MonoBehaviour
                     }
                 }
             }
+            moveStartIndex = -1;
         }
         else
         {
