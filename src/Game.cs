@@ -31,7 +31,7 @@ public class Game : MonoBehaviour
     /// With isRecord true the picture is laid out solved and no timer runs. Otherwise the tiles are
     /// shuffled and timing starts from zero.
     /// </summary>
-    public void StarGame(int id,bool isRecord)
+    public void StartGame(int id,bool isRecord)
     {
         this.id = id;
         isStart = false;
@@ -118,8 +118,8 @@ public class Game : MonoBehaviour
         }
         time += Time.deltaTime;
         // Whole seconds are used both for display and for the saved best time.
-        int getinttime = (int)time;
-        currTimeTxt.text = "当前用时：" + GetTimeStr(getinttime);
+        int seconds = (int)time;
+        currTimeTxt.text = "当前用时：" + GetTimeStr(seconds);
         if (isTween)
         {
             return;
@@ -171,12 +171,12 @@ public class Game : MonoBehaviour
             if (isOver)
             {
                 isStart = false;
-                MapInfo.Instance.SetCompete(id);
-                MapInfo.Instance.SetTime(id, getinttime);
+                MapInfo.Instance.SetComplete(id);
+                MapInfo.Instance.SetTime(id, seconds);
                 // Reloads the board as a solved record with the timer stopped. The result text is
-                // set after this because StarGame hides the result panel.
-                StarGame(id, true);
-                resultTxt.text = "时间：" + GetTimeStr(getinttime);
+                // set after this because StartGame hides the result panel.
+                StartGame(id, true);
+                resultTxt.text = "时间：" + GetTimeStr(seconds);
                 result.SetActive(true);
             }
         }
@@ -236,7 +236,7 @@ public class Game : MonoBehaviour
     }
     public void ResetStartGame()
     {
-        StarGame(id, false);
+        StartGame(id, false);
     }
     private string GetTimeStr(int time)
     {

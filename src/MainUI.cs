@@ -48,9 +48,9 @@ public class MainUI : MonoBehaviour
     public void StartGame(int id, bool isRecord)
     {
         SetPanel(4);
-        // The panel is activated before StarGame, so the Game component starts with its object
+        // The panel is activated before StartGame, so the Game component starts with its object
         // already active.
-        game.GetComponent<Game>().StarGame(id, isRecord);
+        game.GetComponent<Game>().StartGame(id, isRecord);
         GameAdManager.Instance.ShowExpressFullScreenVideoAd();
     }
     //用户协议确认

@@ -46,14 +46,14 @@ public class MapInfo
     public List<MapInfoVo> GetRandomList(int allNum, out int targetId)
     {
         //未完成的地图
-        List<MapInfoVo> consumeList = new List<MapInfoVo>();
+        List<MapInfoVo> unfinishedList = new List<MapInfoVo>();
         //完成的地图
         List<MapInfoVo> completeList = new List<MapInfoVo>();
         for (int i = 0; i < list.Count; i++)
         {
-            if (!GetIsCompete(i))
+            if (!GetIsComplete(i))
             {
-                consumeList.Add(list[i]);
+                unfinishedList.Add(list[i]);
             }
             else
             {
@@ -64,7 +64,7 @@ public class MapInfo
         {
             // The int Random.Range excludes its upper bound. With 8 slots and 3 unfinished maps,
             // targetId falls in 0..1.
-            targetId = Random.Range(0, Mathf.Min(consumeList.Count - 1, allNum - 1));
+            targetId = Random.Range(0, Mathf.Min(unfinishedList.Count - 1, allNum - 1));
         }
         else
         {
@@ -72,16 +72,16 @@ public class MapInfo
         }
         for (int i = 0; i < completeList.Count; i++)
         {
-            consumeList.Add(completeList[i]);
+            unfinishedList.Add(completeList[i]);
         }
-        return consumeList;
+        return unfinishedList;
     }
-    public void SetCompete(int id)
+    public void SetComplete(int id)
     {
         PlayerPrefs.SetInt("complete" + id, 1);
         PlayerPrefs.Save();
     }
-    public bool GetIsCompete(int id)
+    public bool GetIsComplete(int id)
     {
         return PlayerPrefs.GetInt("complete" + id,0) == 1;
     }
@@ -104,18 +104,18 @@ public class MapInfo
     public bool IsUserTimesOver()
     {
         // The counter key uses the local date, so counts restart each calendar day.
-        var getName = string.Format("todayTimes-{0}-{1}-{2}", System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-        int tiemsNum = PlayerPrefs.GetInt(getName, 0);
-        Debug.Log(getName + " Get：" + tiemsNum);
-        return tiemsNum > 20;
+        var keyName = string.Format("todayTimes-{0}-{1}-{2}", System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+        int timesNum = PlayerPrefs.GetInt(keyName, 0);
+        Debug.Log(keyName + " Get：" + timesNum);
+        return timesNum > 20;
     }
     public void AddUserTimes()
     {
-        var getName = string.Format("todayTimes-{0}-{1}-{2}", System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
-        int tiemsNum = PlayerPrefs.GetInt(getName, 0);
-        tiemsNum++;
-        PlayerPrefs.SetInt(getName, tiemsNum);
+        var keyName = string.Format("todayTimes-{0}-{1}-{2}", System.DateTime.Now.Year, System.DateTime.Now.Month, System.DateTime.Now.Day);
+        int timesNum = PlayerPrefs.GetInt(keyName, 0);
+        timesNum++;
+        PlayerPrefs.SetInt(keyName, timesNum);
         PlayerPrefs.Save();
-        Debug.Log(getName + " Set：" + tiemsNum);
+        Debug.Log(keyName + " Set：" + timesNum);
     }
 }

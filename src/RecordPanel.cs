@@ -22,7 +22,7 @@ public class RecordPanel : MonoBehaviour
         List<MapInfoVo> list = MapInfo.Instance.list;
         for (int i = 0; i < list.Count; i++)
         {
-            if (MapInfo.Instance.GetIsCompete(list[i].Id))
+            if (MapInfo.Instance.GetIsComplete(list[i].Id))
             {
                 if (index >= itemList.Count)
                 {

@@ -85,7 +85,7 @@ public class JobTests
     {
         for (int id = 0; id < 7; id++)
         {
-            MapInfo.Instance.SetCompete(id);
+            MapInfo.Instance.SetComplete(id);
         }
         mainUI.randomHandler();
         Assert.Equal(new[] { "张家界", "九寨沟", "丽江古城", "西湖" }, Array.ConvertAll(wheel.text[0..4], text => text.text));
@@ -110,7 +110,7 @@ public class JobTests
     {
         for (int id = 0; id < 7; id++)
         {
-            MapInfo.Instance.SetCompete(id);
+            MapInfo.Instance.SetComplete(id);
         }
         for (int i = 0; i < 100; i++)
         {
@@ -167,7 +167,7 @@ public class JobTests
             }
         }
         int time = MapInfo.Instance.GetTime(3);
-        Assert.True(MapInfo.Instance.GetIsCompete(3));
+        Assert.True(MapInfo.Instance.GetIsComplete(3));
         Assert.InRange(time, 1, 124);
         Assert.True(game.result.activeSelf);
         Assert.Equal(string.Format("时间：00：{0:D2}", time), game.resultTxt.text);
@@ -197,8 +197,8 @@ public class JobTests
         Assert.True(records.noText.activeSelf);
         Assert.False(records.item.activeSelf);
 
-        MapInfo.Instance.SetCompete(2);
-        MapInfo.Instance.SetCompete(5);
+        MapInfo.Instance.SetComplete(2);
+        MapInfo.Instance.SetComplete(5);
         mainUI.backMainUIHandler();
         mainUI.recordHandler();
         Assert.False(records.noText.activeSelf);
@@ -226,7 +226,7 @@ public class JobTests
     public void Restart_KeepsAgreementProgressBestTimeAndDailyCount()
     {
         mainUI.ProtocolOK();
-        MapInfo.Instance.SetCompete(4);
+        MapInfo.Instance.SetComplete(4);
         MapInfo.Instance.SetTime(4, 125);
         for (int i = 0; i < 21; i++)
         {
