@@ -46,10 +46,9 @@ public class Game : MonoBehaviour
         nameTxt.text = map.name;
         descTxt.text = map.desc;
 
-        Texture2D texture2D = icon.texture as Texture2D;
         foreach (RawImage item in gridList)
         {
-            item.texture = texture2D;
+            item.texture = icon.texture;
         }
         // Home slot positions are read from the layout only on the first call. Later calls would
         // read positions the shuffle has already moved.
@@ -70,8 +69,7 @@ public class Game : MonoBehaviour
             // Tile i shows the ninth of the texture at column i%3 and row i/3. UV y grows upward,
             // so tile 7 maps to (1/3, 2/3).
             var dataX = i % 3 / 3f;
-            // i / 3 is already integer division, so FloorToInt changes nothing here.
-            var dataY = Mathf.FloorToInt(i / 3) / 3f;
+            var dataY = i / 3 / 3f;
             gridList[i].uvRect = new Rect(dataX, dataY, sizeX, sizeX);
         }
         restartBtn.SetActive(isRecord);
@@ -100,7 +98,7 @@ public class Game : MonoBehaviour
             {
                 // Random.Range with int arguments excludes the upper bound, so index stays inside
                 // tempList.
-                int index = Mathf.FloorToInt(Random.Range(0, tempList.Count));
+                int index = Random.Range(0, tempList.Count);
                 sitList[i] = tempList[index];
                 gridList[tempList[index]].transform.localPosition = posList[i];
                 tempList.RemoveAt(index);
@@ -241,7 +239,7 @@ public class Game : MonoBehaviour
     private string GetTimeStr(int time)
     {
         // 125 seconds gives "02：05".
-        int fen = Mathf.FloorToInt(time / 60);
+        int fen = time / 60;
         int miao = time % 60;
         return string.Format("{0}：{1}", fen.ToString("D2"), miao.ToString("D2"));
     }

@@ -263,10 +263,6 @@ namespace UnityEngine
     {
     }
 
-    public class Texture2D : Texture
-    {
-    }
-
     public static class Resources
     {
         // Loads from the folder Resources next to the program; the path leaves off the extension.
@@ -279,7 +275,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            Object asset = typeof(T) == typeof(TextAsset) ? new TextAsset { text = File.ReadAllText(found[0]) } : new Texture2D();
+            Object asset = typeof(T) == typeof(TextAsset) ? new TextAsset { text = File.ReadAllText(found[0]) } : new Texture();
             asset.name = Path.GetFileName(file);
             return asset as T;
         }
