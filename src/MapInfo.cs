@@ -43,7 +43,7 @@ public class MapInfo
         return list[id];
     }
     //获取随机地图
-    public List<MapInfoVo> GetRandomList(int allNum, out int targetId)
+    public List<MapInfoVo> GetRandomList(int allNum, out int targetIndex)
     {
         //未完成的地图
         List<MapInfoVo> unfinishedList = new List<MapInfoVo>();
@@ -63,12 +63,12 @@ public class MapInfo
         if (completeList.Count < list.Count)
         {
             // The int Random.Range excludes its upper bound. With 8 slots and 3 unfinished maps,
-            // targetId falls in 0..1.
-            targetId = Random.Range(0, Mathf.Min(unfinishedList.Count - 1, allNum - 1));
+            // targetIndex falls in 0..1.
+            targetIndex = Random.Range(0, Mathf.Min(unfinishedList.Count - 1, allNum - 1));
         }
         else
         {
-            targetId = Random.Range(0, allNum - 1);
+            targetIndex = Random.Range(0, allNum - 1);
         }
         for (int i = 0; i < completeList.Count; i++)
         {

@@ -26,12 +26,12 @@ public class RecordPanel : MonoBehaviour
             {
                 if (index >= itemList.Count)
                 {
-                    GameObject gameObject = GameObject.Instantiate<GameObject>(item);
-                    gameObject.SetActive(true);
-                    gameObject.transform.parent = item.transform.parent;
-                    gameObject.transform.localScale = Vector3.one;
-                    gameObject.transform.localPosition = Vector3.one;
-                    itemList.Add(gameObject);
+                    GameObject newItem = GameObject.Instantiate<GameObject>(item);
+                    newItem.SetActive(true);
+                    newItem.transform.parent = item.transform.parent;
+                    newItem.transform.localScale = Vector3.one;
+                    newItem.transform.localPosition = Vector3.one;
+                    itemList.Add(newItem);
                 }
                 itemList[index].GetComponent<RecordItem>().SetData(list[i].Id);
                 index++;
